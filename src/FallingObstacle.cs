@@ -1,0 +1,72 @@
+using UnityEngine;
+
+public class FallingObstacle : MonoBehaviour
+{
+    public Vector2 fallDirection = Vector2.down; // выбирай в инспекторе
+    public float fallSpeed = 12f;
+    public float knockbackForce = 15f;
+    public float destroyAfter = 5f;
+
+    private Rigidbody2D rb;
+    private bool activated;
+
+    private void Awake()
+    {
+        rb = GetComponent<Rigidbody2D>();
+
+        // Kinematic with no gravity, so only the Translate in Update moves it.
+        rb.bodyType = RigidbodyType2D.Kinematic;
+        rb.gravityScale = 0f;
+        GetComponent<Collider2D>().isTrigger = true;
+    }
+
+    private void OnEnable()
+    {
+        activated = true;
+        // The lifetime timer uses destroyAfter as it is at enable time.
+        Invoke(nameof(DestroySelf), destroyAfter);
+    }
+
+    private void Update()
+    {
+        if (!activated) return;
+
+        // автоматически работает как снаряд
+        transform.Translate(fallDirection * fallSpeed * Time.deltaTime);
+    }
+
+    private void OnTriggerEnter2D(Collider2D other)
+    {
+        // This local is the player's body and hides the obstacle's own rb field.
+        Rigidbody2D rb = other.attachedRigidbody;
+        if (rb == null) return;
+
+        TwoHandsClimb player =
+            rb.GetComponentInParent<TwoHandsClimb>();
+
+        if (player == null) return;
+
+        // СБРОС СИЛ ПЕРЕД ОТБРОСОМ
+        rb.linearVelocity = Vector2.zero;
+
+        // отталкивание от центра предмета + падение
+        Vector2 hitDir =
+            (rb.position - (Vector2)transform.position).normalized;
+
+        // Push away from the obstacle plus the fall direction. A hit from the right with a
+        // downward fall gives (0.71, -0.71) * 15, about (10.6, -10.6).
+        Vector2 finalKnockback =
+            (hitDir + fallDirection).normalized * knockbackForce;
+
+        rb.AddForce(finalKnockback, ForceMode2D.Impulse);
+
+        player.UnlockControl();
+
+        DestroySelf();
+    }
+
+    private void DestroySelf()
+    {
+        Destroy(gameObject);
+    }
+}
