@@ -1,0 +1,4 @@
+public class GameSaver
+{
+    public static bool StopAllSaves;
+}

@@ -1,0 +1,9 @@
+public enum SceneStartType
+{
+    center
+}
+
+public interface ISceneChanger
+{
+    void ChangeScene(string sceneName, SceneStartType startType, bool instant, bool fade);
+}
