@@ -33,11 +33,31 @@ public abstract class SceneTest : IDisposable
         return component;
     }
 
+    // Frames of 1/60 s of real time, whatever the time scale.
     protected static void Run(float seconds)
     {
-        for (float end = Time.time + seconds; Time.time < end;)
+        for (int frame = 0; frame < seconds * 60; frame++)
         {
             Host.Step();
         }
+    }
+
+    protected static Rigidbody2D Body(string name, float x, float y, RigidbodyType2D type = RigidbodyType2D.Kinematic)
+    {
+        GameObject gameObject = Inactive(name, x, y);
+        Add<BoxCollider2D>(gameObject);
+        Rigidbody2D body = Add<Rigidbody2D>(gameObject);
+        body.bodyType = type;
+        gameObject.SetActive(true);
+        return body;
+    }
+
+    protected static T Trigger<T>(float x, float y, params (string field, object value)[] fields) where T : MonoBehaviour, new()
+    {
+        GameObject gameObject = Inactive(typeof(T).Name, x, y);
+        Add<BoxCollider2D>(gameObject).isTrigger = true;
+        T component = Add<T>(gameObject, fields);
+        gameObject.SetActive(true);
+        return component;
     }
 }
