@@ -126,7 +126,9 @@ namespace UnityEngine
 
     public static class Random
     {
-        private static readonly System.Random random = new System.Random();
+        private static System.Random random = new System.Random();
+
+        public static void InitState(int seed) => random = new System.Random(seed);
 
         public static float Range(float min, float max) => min + (float)random.NextDouble() * (max - min);
 

@@ -229,6 +229,8 @@ namespace UnityEngine
 
         public T GetComponent<T>() => owner.GetComponent<T>();
 
+        public T[] GetComponents<T>() => owner.components.OfType<T>().ToArray();
+
         public T GetComponentInParent<T>()
         {
             T found = GetComponent<T>();
