@@ -11,7 +11,6 @@ namespace UnityEngine
         public static float timeScale { get; set; } = 1;
         public static float fixedDeltaTime { get; set; } = 0.02f;
         public static float deltaTime { get; internal set; }
-        public static float unscaledDeltaTime { get; internal set; }
         public static float time { get; internal set; }
         public static float timeSinceLevelLoad { get; internal set; }
 
@@ -19,18 +18,16 @@ namespace UnityEngine
         {
             timeScale = 1;
             fixedDeltaTime = 0.02f;
-            deltaTime = unscaledDeltaTime = time = timeSinceLevelLoad = 0;
+            deltaTime = time = timeSinceLevelLoad = 0;
         }
     }
 
     public enum KeyCode
     {
-        None,
         Escape,
         E,
         H,
-        Q,
-        R
+        Q
     }
 
     // Down and Up hold for the one frame after the host's press or release.
@@ -143,13 +140,16 @@ namespace UnityEngine
         public void Play() => isPlaying = true;
     }
 
+    // Nothing is drawn.
     public class ParticleSystem : Component
     {
-        public bool isPlaying { get; private set; }
+        public void Play()
+        {
+        }
 
-        public void Play() => isPlaying = true;
-
-        public void Stop() => isPlaying = false;
+        public void Stop()
+        {
+        }
     }
 
     public class Animator : Component
@@ -179,8 +179,6 @@ namespace UnityEngine
         }
 
         public void SetPosition(int index, Vector3 position) => positions[index] = position;
-
-        public Vector3 GetPosition(int index) => positions[index];
     }
 
     public class SpriteRenderer : Renderer

@@ -59,7 +59,6 @@ namespace UnityEngine
         public static void Step(float seconds = 1f / 60)
         {
             frame++;
-            Time.unscaledDeltaTime = seconds;
             Time.time += seconds * Time.timeScale;
             Time.timeSinceLevelLoad += seconds * Time.timeScale;
 

@@ -12,7 +12,7 @@ namespace UnityEngine.Video
 
         public double length { get; private set; }
 
-        public double time { get; private set; }
+        private double time;
 
         public bool isPlaying { get; private set; }
 
