@@ -96,8 +96,7 @@ namespace UnityEngine
                 invokes.Remove(invoke);
                 if (invoke.target)
                 {
-                    invoke.target.GetType().GetMethod(invoke.method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
-                        .Invoke(invoke.target, BindingFlags.DoNotWrapExceptions, null, null, null);
+                    Send(invoke.target, invoke.method);
                 }
             }
 

@@ -109,19 +109,6 @@ namespace UnityEngine
                     {
                         value = mapped;
                     }
-                    else if (value is Array array && typeof(Object).IsAssignableFrom(array.GetType().GetElementType()))
-                    {
-                        var items = (Array)array.Clone();
-                        for (int i = 0; i < items.Length; i++)
-                        {
-                            if (items.GetValue(i) is Object item && copies.TryGetValue(item, out Object mappedItem))
-                            {
-                                items.SetValue(mappedItem, i);
-                            }
-                        }
-
-                        value = items;
-                    }
 
                     field.SetValue(copy, value);
                 }
@@ -240,14 +227,9 @@ namespace UnityEngine
         public T GetComponentInChildren<T>()
         {
             T found = GetComponent<T>();
-            foreach (var child in transform.children)
+            for (int i = 0; found == null && i < transform.children.Count; i++)
             {
-                if (found != null)
-                {
-                    break;
-                }
-
-                found = child.GetComponentInChildren<T>();
+                found = transform.children[i].GetComponentInChildren<T>();
             }
 
             return found;
@@ -377,7 +359,7 @@ namespace UnityEngine
         public Transform parent
         {
             get => parentTransform;
-            set
+            internal set
             {
                 parentTransform?.children.Remove(this);
                 parentTransform = value;
