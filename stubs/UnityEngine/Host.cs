@@ -112,13 +112,18 @@ namespace UnityEngine
                 foreach (var obj in destroying.ToArray())
                 {
                     destroying.Remove(obj);
+                    if (!obj)
+                    {
+                        continue;
+                    }
+
                     if (obj is GameObject gameObject)
                     {
                         gameObject.Kill();
                     }
-                    else if (obj is Component component && component)
+                    else
                     {
-                        component.Kill();
+                        ((Component)obj).Kill();
                     }
                 }
             }
