@@ -20,10 +20,10 @@ public class FallingObstacle : MonoBehaviour
         GetComponent<Collider2D>().isTrigger = true;
     }
 
-    private void OnEnable()
+    private void Start()
     {
         activated = true;
-        // The lifetime timer uses destroyAfter as it is at enable time.
+        // The lifetime timer uses destroyAfter as it is at Start, after a spawner has set it.
         Invoke(nameof(DestroySelf), destroyAfter);
     }
 

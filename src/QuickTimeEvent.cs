@@ -84,9 +84,9 @@ public class QuickTimeEvent : MonoBehaviour
             Debug.LogError($"More than one instance of {nameof(QuickTimeEvent)} in the scene!");
         }
 
-        // Caches one label per action, so actions needs at least actionsCount entries.
-        actionsId = new string[actionsCount];
-        for (int i = 0; i < actionsCount; i++)
+        // Caches one label per action.
+        actionsId = new string[actions.Length];
+        for (int i = 0; i < actions.Length; i++)
         {
             actionsId[i] = GetActionChar(actions[i]);
         }
@@ -139,7 +139,7 @@ public class QuickTimeEvent : MonoBehaviour
         {
             ActionElement el = Instantiate(actionElementPrefab, grid);
             
-            int ind = Random.Range(0, actions.Length - 1);
+            int ind = Random.Range(0, actions.Length);
             // Each step gets its own clone, so its handler is bound to that step and disposing it
             // leaves the configured action untouched.
             InputAction action = actions[ind].Clone();
@@ -152,11 +152,10 @@ public class QuickTimeEvent : MonoBehaviour
 
             action.started += a =>
             {
-                // Set when two consecutive steps share a key. It swallows the next handler call
-                // from the same press, so one press completes only one step.
+                // Set when two consecutive steps share a key. It swallows the other handler calls
+                // from the same press until Update clears it, so one press completes only one step.
                 if (isDoubleChar)
                 {
-                    isDoubleChar = false;
                     return;
                 }
 
@@ -227,6 +226,9 @@ public class QuickTimeEvent : MonoBehaviour
 
     private void Update()
     {
+        // Every handler call of this frame's presses has run.
+        isDoubleChar = false;
+
         // H starts a sequence directly.
         if (Input.GetKeyDown(KeyCode.H))
         {

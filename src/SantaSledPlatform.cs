@@ -38,6 +38,12 @@ public class SantaSledPlatform : MonoBehaviour
         }
 
         AttachPlayer();
+        if (moveRoutine != null)
+        {
+            // Stops the return ride when the player lands in the sled on its way back.
+            StopCoroutine(moveRoutine);
+        }
+
         moveRoutine = StartCoroutine(MoveTo(pointB.position));
     }
 
@@ -92,7 +98,7 @@ public class SantaSledPlatform : MonoBehaviour
         }
 
         // The sled returns to pointA empty.
-        StartCoroutine(MoveTo(pointA.position));
+        moveRoutine = StartCoroutine(MoveTo(pointA.position));
     }
 
     private IEnumerator MoveTo(Vector3 target)

@@ -129,6 +129,12 @@ public class TwoHandsClimb : MonoBehaviour
                 return;
             }
 
+            // A button-up missed while the script was disabled leaves the old grip; it goes first.
+            if (joint != null)
+            {
+                Destroy(joint);
+            }
+
             // The joint is added to the player and anchored at the world point that was hit.
             joint = playerRb.gameObject.AddComponent<SpringJoint2D>();
             joint.autoConfigureDistance = false;
@@ -147,6 +153,11 @@ public class TwoHandsClimb : MonoBehaviour
             line.enabled = true;
             hand.gameObject.SetActive(true);
             
+            if (lollipop != null)
+            {
+                lollipop.OnRelease();
+            }
+
             lollipop = hit.collider.GetComponent<Lollipop>();
             if (lollipop != null)
             {

@@ -18,7 +18,7 @@ public class ZoneActivate : MonoBehaviour
     private void OnTriggerEnter2D(Collider2D other)
     {
         // The collider may belong to a child of the player object.
-        if (!other.GetComponentInChildren<TwoHandsClimb>())
+        if (!other.GetComponentInParent<TwoHandsClimb>())
         {
             return;
         }

@@ -159,6 +159,17 @@ public class ClimbTests : SceneTest
         Assert.Equal(1, Time.timeScale);
         Assert.Equal(0.02f, Time.fixedDeltaTime);
         Assert.Equal(0, body.linearDamping);
+
+        // A button-up missed while paused: the next click drops the old joint and the lollipop.
+        Click(0, 0, 4);
+        climb.enabled = false;
+        Release(0);
+        climb.enabled = true;
+        Box(3, 3);
+        Click(0, 3, 3);
+        Host.Step();
+        Assert.Equal(1, Joints);
+        Assert.Equal(0, body.linearDamping);
     }
 
     private SantaSledPlatform Ride()
@@ -194,6 +205,11 @@ public class ClimbTests : SceneTest
         Assert.True(body.linearVelocity.y > 9);
         Run(0.5f);
         Assert.Equal(6, sled.transform.position.y, 0);
+
+        // Falling back into the returning sled rides it to B again.
+        body.position = sled.transform.position;
+        Run(1);
+        Assert.Equal(10, sled.transform.position.y);
     }
 
     [Fact]
@@ -304,8 +320,10 @@ public class ClimbTests : SceneTest
     {
         GameObject obstacle = Object.Instantiate(ObstaclePrefab(), new Vector3(0, 20, 0), Quaternion.identity);
         Trigger<ZoneActivate>(0, 0, ("obst", obstacle.GetComponent<FallingObstacle>()), ("rg", obstacle.GetComponent<Rigidbody2D>()));
+        // The player's collider sits on a child of the object that climbs.
         Rigidbody2D player = Body("Player", 5, 0);
-        player.gameObject.AddComponent<TwoHandsClimb>().enabled = false;
+        player.transform.SetParent(new GameObject("Climber").transform);
+        player.transform.parent.gameObject.AddComponent<TwoHandsClimb>().enabled = false;
         Run(0.5f);
         Assert.Equal(20, obstacle.transform.position.y);
 
@@ -316,7 +334,8 @@ public class ClimbTests : SceneTest
         Assert.True(obstacle.transform.position.y < 20);
     }
 
-    // Random.Range(0, 2) picks from Q and E only: the seeds give the sequences that each test names.
+    // Random.Range(0, 4) picks from Q, E, R and T, more keys than a sequence has: the seeds give the
+    // sequences that each test names.
     private Transform Quick(int seed)
     {
         Random.InitState(seed);
@@ -325,7 +344,7 @@ public class ClimbTests : SceneTest
         Add<ActionElement>(element, ("text", text), ("defaultColor", Color.white), ("completeColor", new Color(0, 1, 0, 1)),
             ("failColor", new Color(1, 0, 0, 1)));
         Transform grid = new GameObject("Grid").transform;
-        var keys = new[] { "q", "e", "r" }.Select(key => new InputAction(key, binding: "<Keyboard>/" + key)).ToArray();
+        var keys = new[] { "q", "e", "r", "t" }.Select(key => new InputAction(key, binding: "<Keyboard>/" + key)).ToArray();
         Add<QuickTimeEvent>(Inactive("QuickTimeEvent"), ("actions", keys), ("timeBar", new GameObject().AddComponent<Image>()),
             ("actionElementPrefab", Host.Prefab(element).GetComponent<ActionElement>()), ("grid", grid),
             ("shakePower", 1f), ("shakeDuration", 4f)).gameObject.SetActive(true);
@@ -355,15 +374,15 @@ public class ClimbTests : SceneTest
     [Fact]
     public void HStartsASequenceThatTheShownKeysComplete()
     {
-        Transform grid = Quick(36);
+        Transform grid = Quick(8);
         Transform target = new GameObject("Target").transform;
         Add<CameraFollow>(Inactive("Camera"), ("target", target)).gameObject.SetActive(true);
         Press(KeyCode.H);
-        Assert.Equal("EQE", Sequence(grid));
+        Assert.Equal("TQE", Sequence(grid));
         Assert.Equal("www", States(grid));
         Assert.NotEqual(Vector3.zero, Object.FindAnyObjectByType<CameraFollow>().transform.position);
 
-        Press(KeyCode.E, KeyCode.Q, KeyCode.E);
+        Press(KeyCode.T, KeyCode.Q, KeyCode.E);
         Run(3);
         Assert.Equal("ddd", States(grid));
     }
@@ -371,7 +390,7 @@ public class ClimbTests : SceneTest
     [Fact]
     public void RepeatedKeyNeedsTwoPresses()
     {
-        Transform grid = Quick(21);
+        Transform grid = Quick(9);
         Press(KeyCode.H);
         Assert.Equal("EEQ", Sequence(grid));
         Press(KeyCode.E);
@@ -383,7 +402,7 @@ public class ClimbTests : SceneTest
     [Fact]
     public void GrabbedQuickTimeObjectFailsOnAWrongKeyAndLetsGo()
     {
-        Transform grid = Quick(21);
+        Transform grid = Quick(12);
         Rig();
         Host.Set(Box(0, 4).AddComponent<QuickTimeEventObject>(), "chance", 1f);
         Click(0, 0, 4);

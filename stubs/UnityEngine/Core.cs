@@ -27,7 +27,8 @@ namespace UnityEngine
         Escape,
         E,
         H,
-        Q
+        Q,
+        T
     }
 
     // Down and Up hold for the one frame after the host's press or release.
