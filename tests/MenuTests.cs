@@ -198,7 +198,7 @@ public class MenuTests : SceneTest
     [Fact]
     public void PortalLoadsItsSceneForAnyBody()
     {
-        Trigger<govno>(0, 0, ("scene", "Level2"));
+        Trigger<SceneLoadTrigger>(0, 0, ("scene", "Level2"));
         Body("Box", 0, 0);
         Run(0.1f);
         Assert.Equal("Level2", SceneManager.GetActiveScene().name);

@@ -1,7 +1,7 @@
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
-public class govno : MonoBehaviour
+public class SceneLoadTrigger : MonoBehaviour
 {
     [SerializeField] string scene;
     /// <summary>
