@@ -1,45 +1,9 @@
 using System.Collections.Generic;
 using System.Linq;
-using TMPro;
 using UnityEngine;
 using UnityEngine.InputSystem;
 using UnityEngine.Localization;
 using UnityEngine.UI;
-
-/// <summary>
-/// Shows one key of a sequence. The colour eases toward fail, complete or default, and fail takes
-/// priority.
-/// </summary>
-public class ActionElement : MonoBehaviour
-{
-    [SerializeField] private TextMeshProUGUI text;
-    [SerializeField] private float colorChangeSpeed = 5;
-    [SerializeField] private Color defaultColor;
-    [SerializeField] private Color completeColor;
-    [SerializeField] private Color failColor;
-
-    public string CurrentText { get; set; } = string.Empty;
-
-    private bool completed;
-    private bool failed;
-
-    public void Complete()
-    {
-        completed = true;
-    }
-
-    public void Fail()
-    {
-        failed = true;
-    }
-
-    private void Update()
-    {
-        text.text = CurrentText;
-
-        text.color = Color.Lerp(text.color, failed ? failColor : (completed ? completeColor : defaultColor), colorChangeSpeed * Time.deltaTime);
-    }
-}
 
 /// <summary>
 /// Single instance. Shows actionsCount random keys to press in order within timeSet seconds; a
