@@ -37,28 +37,27 @@ public class FallingObstacle : MonoBehaviour
 
     private void OnTriggerEnter2D(Collider2D other)
     {
-        // This local is the player's body and hides the obstacle's own rb field.
-        Rigidbody2D rb = other.attachedRigidbody;
-        if (rb == null) return;
+        Rigidbody2D playerRb = other.attachedRigidbody;
+        if (playerRb == null) return;
 
         TwoHandsClimb player =
-            rb.GetComponentInParent<TwoHandsClimb>();
+            playerRb.GetComponentInParent<TwoHandsClimb>();
 
         if (player == null) return;
 
         // СБРОС СИЛ ПЕРЕД ОТБРОСОМ
-        rb.linearVelocity = Vector2.zero;
+        playerRb.linearVelocity = Vector2.zero;
 
         // отталкивание от центра предмета + падение
         Vector2 hitDir =
-            (rb.position - (Vector2)transform.position).normalized;
+            (playerRb.position - (Vector2)transform.position).normalized;
 
         // Push away from the obstacle plus the fall direction. A hit from the right with a
         // downward fall gives (0.71, -0.71) * 15, about (10.6, -10.6).
         Vector2 finalKnockback =
             (hitDir + fallDirection).normalized * knockbackForce;
 
-        rb.AddForce(finalKnockback, ForceMode2D.Impulse);
+        playerRb.AddForce(finalKnockback, ForceMode2D.Impulse);
 
         player.UnlockControl();
 

@@ -16,7 +16,7 @@ public class QuickTimeEvent : MonoBehaviour
     [SerializeField] private Transform target;
     [SerializeField] private InputAction[] actions;
     [SerializeField] private float timeBarChangeSpeed = 5;
-    private string[] actionsId;
+    private string[] actionChars;
     private float curTime;
 
     [Header("UI")]
@@ -49,10 +49,10 @@ public class QuickTimeEvent : MonoBehaviour
         }
 
         // Caches one label per action.
-        actionsId = new string[actions.Length];
+        actionChars = new string[actions.Length];
         for (int i = 0; i < actions.Length; i++)
         {
-            actionsId[i] = GetActionChar(actions[i]);
+            actionChars[i] = GetActionChar(actions[i]);
         }
     }
 
@@ -108,7 +108,7 @@ public class QuickTimeEvent : MonoBehaviour
             // leaves the configured action untouched.
             InputAction action = actions[ind].Clone();
 
-            el.CurrentText = actionsId[ind];
+            el.CurrentText = actionChars[ind];
 
             // All clones are enabled at once, so every step's handler hears each press; the checks
             // below pick out the current step.
