@@ -14,7 +14,7 @@ public class CameraFollow : MonoBehaviour
     /// Static so any script can call Shake without a reference; every camera instance reads and
     /// decays this one offset.
     /// </summary>
-    private static Vector3 shakeDirection = Vector2.zero;
+    private static Vector3 shakeDirection = Vector3.zero;
 
     /// <summary>
     /// Replaces the current offset rather than adding to it, with up to power on both x and y.

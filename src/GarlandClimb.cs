@@ -58,7 +58,7 @@ public class GarlandClimb : MonoBehaviour
         Vector2 force = climbDirection.normalized * climbSpeed;
         // Velocity is overwritten every frame, so gravity and other pushes do not accumulate while
         // climbing.
-        playerRb.linearVelocity = new Vector2(force.x, force.y);
+        playerRb.linearVelocity = force;
 
         // отмена подъёма по ЛКМ или ПКМ
         if (Input.GetMouseButtonDown(0) || Input.GetMouseButtonDown(1))

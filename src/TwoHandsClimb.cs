@@ -186,7 +186,7 @@ public class TwoHandsClimb : MonoBehaviour
             swing = tangent * swingDir * swingForce;
 
             line.SetPosition(0, handOrigin.position);
-            hand.gameObject.transform.position = handOrigin.position;
+            hand.transform.position = handOrigin.position;
             line.SetPosition(1, anchor);
             handTarget.position = anchor;
         }
